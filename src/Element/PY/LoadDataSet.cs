@@ -28,6 +28,32 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
             return value == null ? null : value.Replace("'", "''");
         }
 
+        private static bool MatchesWhereClause(Dictionary<string, object> row, WhereClause item)
+        {
+            object value;
+            if (!row.TryGetValue(item.FieldName, out value))
+                return false;
+            int compare = string.Compare(Convert.ToString(value), item.TargetValue, StringComparison.OrdinalIgnoreCase);
+            switch (item.Operator)
+            {
+                case "=":
+                    return compare == 0;
+                case "<>":
+                case "!=":
+                    return compare != 0;
+                case "<":
+                    return compare < 0;
+                case "<=":
+                    return compare <= 0;
+                case ">":
+                    return compare > 0;
+                case ">=":
+                    return compare >= 0;
+                default:
+                    return false;
+            }
+        }
+
         //正常負轉人
         public IEnumerable<Dictionary<string, object>> PDSPYWAGETYPEAUTH(string _params)
         {
@@ -126,13 +152,13 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
                 string PayrollGrade = PA03Data["PayrollGrade"].ToString();
 
                 string procedureStr = string.Format(@"EXECUTE PDSPYWAGETYPEAUTH '{0}','{1}','{2}','{3}','{4}'", EscapeSqlLiteral(user.UserName.ToString()), EscapeSqlLiteral(PayrollType.ToString()), EscapeSqlLiteral(PayrollArea.ToString()), EscapeSqlLiteral(PayrollClass.ToString()), EscapeSqlLiteral(PayrollGrade.ToString()));
-                string whereStr = db.ConstructSQLQueryWhereClause(queryItems, ref dbParaNull);
                 sbSql.Append(procedureStr);
+                rows = dbCommon.ExecuteToDictionary(dbParaNull, ref outparameters, sbSql.ToString(), ref Error);
+                //EXECUTE 後不可接 WHERE, 其他條件在取回的資料上過濾
                 if (queryItems.Count > 0)
                 {
-                    sbSql.Append(whereStr);
+                    rows = rows.Where(row => queryItems.All(item => MatchesWhereClause(row, item))).ToList();
                 }
-                rows = dbCommon.ExecuteToDictionary(dbParaNull, ref outparameters, sbSql.ToString(), ref Error);
             }
     
             return rows;
@@ -235,13 +261,13 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
                 string PayrollGrade = PA03Data["PayrollGrade"].ToString();
 
                 string procedureStr = string.Format(@"EXECUTE PDSPYWAGETYPEIRREGULARAUTH '{0}','{1}','{2}','{3}','{4}'", EscapeSqlLiteral(user.UserName.ToString()), EscapeSqlLiteral(PayrollType.ToString()), EscapeSqlLiteral(PayrollArea.ToString()), EscapeSqlLiteral(PayrollClass.ToString()), EscapeSqlLiteral(PayrollGrade.ToString()));
-                string whereStr = db.ConstructSQLQueryWhereClause(queryItems, ref dbParaNull);
                 sbSql.Append(procedureStr);
+                rows = dbCommon.ExecuteToDictionary(dbParaNull, ref outparameters, sbSql.ToString(), ref Error);
+                //EXECUTE 後不可接 WHERE, 其他條件在取回的資料上過濾
                 if (queryItems.Count > 0)
                 {
-                    sbSql.Append(whereStr);
+                    rows = rows.Where(row => queryItems.All(item => MatchesWhereClause(row, item))).ToList();
                 }
-                rows = dbCommon.ExecuteToDictionary(dbParaNull, ref outparameters, sbSql.ToString(), ref Error);
             }
     
             return rows;

@@ -2,7 +2,6 @@
 // through Npgsql, after rewriting the T-SQL forms that the extensions send.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Npgsql;
 using SoldeVex.PriveBex.Data.Core;
@@ -13,7 +12,7 @@ namespace SoldeVex.PriveBex.Data.Access
     {
         private const string Literal = @"'(?:[^']|'')*'";
         private static readonly Regex Nolock = new Regex(@"\s*WITH\s*\(\s*NOLOCK\s*\)", RegexOptions.IgnoreCase);
-        private static readonly Regex Execute = new Regex(@"^\s*EXECUTE\s+([\w.]+)\s+((?:" + Literal + @"\s*,\s*)*" + Literal + ")", RegexOptions.IgnoreCase);
+        private static readonly Regex Execute = new Regex(@"^\s*EXECUTE\s+([\w.]+)\s+((?:" + Literal + @"\s*,\s*)*" + Literal + @")\s*$", RegexOptions.IgnoreCase);
         private static readonly Regex Declare = new Regex(@"\s*DECLARE\s+@(\w+)\s+\w+(?:\s*\(\s*\d+\s*\))?\s*=\s*((?:" + Literal + @"|[^'])+?)(?=\s+(?:DECLARE|SELECT)\b)", RegexOptions.IgnoreCase);
         private static readonly Regex Variable = new Regex(@"@(\w+)");
 
@@ -61,13 +60,8 @@ namespace SoldeVex.PriveBex.Data.Access
             return ExecuteToDictionary(new DbParameter[] { }, ref outParameters, sql, ref error);
         }
 
-        public string ConstructSQLQueryWhereClause(List<WhereClause> items, ref DbParameter[] parameters)
-        {
-            parameters = items.Select(x => new DbParameter(x.FieldName, x.TargetValue)).ToArray();
-            return " WHERE " + string.Join(" AND ", items.Select(x => x.FieldName + " " + x.Operator + " @" + x.FieldName));
-        }
-
-        // WITH (NOLOCK) hints go, EXECUTE proc 'a','b' becomes SELECT * FROM proc('a','b'),
+        // WITH (NOLOCK) hints go, EXECUTE proc 'a','b' becomes SELECT * FROM proc('a','b') when it is the whole
+        // statement (SQL Server lets no clause follow it),
         // and DECLARE @v TYPE(n)= value is dropped, each @v standing in for its value.
         private static string ToPostgreSql(string sql)
         {

@@ -24,6 +24,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
         public void WageTypeIrregularAuthGivesTheUsersIrregularWageTypes()
         {
             Assert.Equal(new[] { "3000" }, Column(LoadDataSet.Instance.PDSPYWAGETYPEIRREGULARAUTH(Employee), "WageType"));
+            Assert.Equal(new[] { "3000" }, Column(LoadDataSet.Instance.PDSPYWAGETYPEIRREGULARAUTH(Employee + ",WageType[=]3000"), "WageType"));
         }
 
         [Fact]
@@ -44,6 +45,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
         public void WageTypeAuthFiltersTheProcedureRowsByTheOtherItems()
         {
             Assert.Equal(new[] { "1100" }, Column(LoadDataSet.Instance.PDSPYWAGETYPEAUTH(Employee + ",WageType[=]1100"), "WageType"));
+            Assert.Equal(new[] { "1000" }, Column(LoadDataSet.Instance.PDSPYWAGETYPEAUTH(Employee + ",WageType[<]1100"), "WageType"));
         }
     }
 }
