@@ -131,6 +131,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
                 return rows;
 
             UserData user = UserData.GetByToken(Token);
+            if (user == null)
+                return rows;
 
 
             List<WhereClause> queryItems = new List<WhereClause>();
@@ -240,6 +242,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
                 return rows;
 
             UserData user = UserData.GetByToken(Token);
+            if (user == null)
+                return rows;
 
 
             List<WhereClause> queryItems = new List<WhereClause>();

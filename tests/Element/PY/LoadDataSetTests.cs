@@ -38,6 +38,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
         public void WageTypeAuthGivesNoRowsWithoutTokenOrPayrollAttributesValidOnTheDate()
         {
             Assert.Empty(LoadDataSet.Instance.PDSPYWAGETYPEAUTH("Token[=],Date[=]20261201,EmployeeID[=]E001"));
+            Assert.Empty(LoadDataSet.Instance.PDSPYWAGETYPEAUTH("Token[=]unknown-token,Date[=]20261201,EmployeeID[=]E001"));
             Assert.Empty(LoadDataSet.Instance.PDSPYWAGETYPEAUTH("Token[=]demo-token,Date[=]19991231,EmployeeID[=]E001"));
         }
 
