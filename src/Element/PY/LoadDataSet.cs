@@ -86,8 +86,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
 
                     int start = itemForDelete.IndexOf("[") + 1;
                     int end = itemForDelete.IndexOf("]");
-                    string field = itemForDelete.Substring(start, end - start);
-                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + field + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    string operatorSymbol = itemForDelete.Substring(start, end - start);
+                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + operatorSymbol + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (tokenArray.Length == 2)
                     {
                         Token = tokenArray[1].ToString();
@@ -101,8 +101,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
 
                     int start = itemForDelete.IndexOf("[") + 1;
                     int end = itemForDelete.IndexOf("]");
-                    string field = itemForDelete.Substring(start, end - start);
-                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + field + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    string operatorSymbol = itemForDelete.Substring(start, end - start);
+                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + operatorSymbol + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (tokenArray.Length == 2)
                     {
                         date = tokenArray[1].ToString();
@@ -116,8 +116,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
 
                     int start = itemForDelete.IndexOf("[") + 1;
                     int end = itemForDelete.IndexOf("]");
-                    string field = itemForDelete.Substring(start, end - start);
-                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + field + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    string operatorSymbol = itemForDelete.Substring(start, end - start);
+                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + operatorSymbol + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (tokenArray.Length == 2)
                     {
                         employeeID = tokenArray[1].ToString();
@@ -197,8 +197,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
 
                     int start = itemForDelete.IndexOf("[") + 1;
                     int end = itemForDelete.IndexOf("]");
-                    string field = itemForDelete.Substring(start, end - start);
-                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + field + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    string operatorSymbol = itemForDelete.Substring(start, end - start);
+                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + operatorSymbol + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (tokenArray.Length == 2)
                     {
                         Token = tokenArray[1].ToString();
@@ -212,8 +212,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
 
                     int start = itemForDelete.IndexOf("[") + 1;
                     int end = itemForDelete.IndexOf("]");
-                    string field = itemForDelete.Substring(start, end - start);
-                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + field + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    string operatorSymbol = itemForDelete.Substring(start, end - start);
+                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + operatorSymbol + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (tokenArray.Length == 2)
                     {
                         date = tokenArray[1].ToString();
@@ -227,8 +227,8 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
 
                     int start = itemForDelete.IndexOf("[") + 1;
                     int end = itemForDelete.IndexOf("]");
-                    string field = itemForDelete.Substring(start, end - start);
-                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + field + "]" }, StringSplitOptions.RemoveEmptyEntries);
+                    string operatorSymbol = itemForDelete.Substring(start, end - start);
+                    string[] tokenArray = itemForDelete.Split(new string[] { "[" + operatorSymbol + "]" }, StringSplitOptions.RemoveEmptyEntries);
                     if (tokenArray.Length == 2)
                     {
                         employeeID = tokenArray[1].ToString();
