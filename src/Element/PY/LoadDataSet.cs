@@ -145,7 +145,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
             DbParameter[] outparameters = new DbParameter[] { };
             //取得PHRPA0003的PayrollType, PayrollArea, PayrollClass, PayrollGrade
             string sqlPA03 = string.Format(@" SELECT PayrollType, PayrollArea, PayrollClass, PayrollGrade FROM PHRPA0003 WITH (NOLOCK)  WHERE EmployeeID = '{0}'   AND StartDate <= '{1}'   AND EndDate >= '{1}' ", EscapeSqlLiteral(employeeID), EscapeSqlLiteral(date));
-            var PA03Data = db.GetDataDictionaryByQuery(sqlPA03.ToString(), ref Error).FirstOrDefault();
+            var PA03Data = db.GetDataDictionaryByQuery(sqlPA03, ref Error).FirstOrDefault();
             if (PA03Data != null)
             {
                 string PayrollType = PA03Data["PayrollType"].ToString();
@@ -153,7 +153,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
                 string PayrollClass = PA03Data["PayrollClass"].ToString();
                 string PayrollGrade = PA03Data["PayrollGrade"].ToString();
 
-                string procedureStr = string.Format(@"EXECUTE PDSPYWAGETYPEAUTH '{0}','{1}','{2}','{3}','{4}'", EscapeSqlLiteral(user.UserName.ToString()), EscapeSqlLiteral(PayrollType.ToString()), EscapeSqlLiteral(PayrollArea.ToString()), EscapeSqlLiteral(PayrollClass.ToString()), EscapeSqlLiteral(PayrollGrade.ToString()));
+                string procedureStr = string.Format(@"EXECUTE PDSPYWAGETYPEAUTH '{0}','{1}','{2}','{3}','{4}'", EscapeSqlLiteral(user.UserName.ToString()), EscapeSqlLiteral(PayrollType), EscapeSqlLiteral(PayrollArea), EscapeSqlLiteral(PayrollClass), EscapeSqlLiteral(PayrollGrade));
                 sbSql.Append(procedureStr);
                 rows = dbCommon.ExecuteToDictionary(dbParaNull, ref outparameters, sbSql.ToString(), ref Error);
                 //EXECUTE 後不可接 WHERE, 其他條件在取回的資料上過濾
@@ -256,7 +256,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
             DbParameter[] outparameters = new DbParameter[] { };
             //取得PHRPA0003的PayrollType, PayrollArea, PayrollClass, PayrollGrade
             string sqlPA03 = string.Format(@" SELECT PayrollType, PayrollArea, PayrollClass, PayrollGrade FROM PHRPA0003 WITH (NOLOCK)  WHERE EmployeeID = '{0}'   AND StartDate <= '{1}'   AND EndDate >= '{1}' ", EscapeSqlLiteral(employeeID), EscapeSqlLiteral(date));
-            var PA03Data = db.GetDataDictionaryByQuery(sqlPA03.ToString(), ref Error).FirstOrDefault();
+            var PA03Data = db.GetDataDictionaryByQuery(sqlPA03, ref Error).FirstOrDefault();
             if (PA03Data != null)
             {
                 string PayrollType = PA03Data["PayrollType"].ToString();
@@ -264,7 +264,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
                 string PayrollClass = PA03Data["PayrollClass"].ToString();
                 string PayrollGrade = PA03Data["PayrollGrade"].ToString();
 
-                string procedureStr = string.Format(@"EXECUTE PDSPYWAGETYPEIRREGULARAUTH '{0}','{1}','{2}','{3}','{4}'", EscapeSqlLiteral(user.UserName.ToString()), EscapeSqlLiteral(PayrollType.ToString()), EscapeSqlLiteral(PayrollArea.ToString()), EscapeSqlLiteral(PayrollClass.ToString()), EscapeSqlLiteral(PayrollGrade.ToString()));
+                string procedureStr = string.Format(@"EXECUTE PDSPYWAGETYPEIRREGULARAUTH '{0}','{1}','{2}','{3}','{4}'", EscapeSqlLiteral(user.UserName.ToString()), EscapeSqlLiteral(PayrollType), EscapeSqlLiteral(PayrollArea), EscapeSqlLiteral(PayrollClass), EscapeSqlLiteral(PayrollGrade));
                 sbSql.Append(procedureStr);
                 rows = dbCommon.ExecuteToDictionary(dbParaNull, ref outparameters, sbSql.ToString(), ref Error);
                 //EXECUTE 後不可接 WHERE, 其他條件在取回的資料上過濾
@@ -294,7 +294,7 @@ namespace SoldeVex.PriveBex.Extensions.Data.Element.PY
 
             string stringQuery = string.Format(@"DECLARE @EmployeeStart VARCHAR(18)='" + EscapeSqlLiteral(EmployeeStart) + "' DECLARE @EmployeeEnd VARCHAR(18)='" + EscapeSqlLiteral(EmployeeEnd) + "' DECLARE @PayrollGroup VARCHAR(8)='" + EscapeSqlLiteral(PayrollGroup) +"' DECLARE @now VARCHAR(8)= dbo.fn_formatdatetime(GETDATE(), 'yyyymmdd') SELECT  PA02.EmployeeID AS Res FROM    dbo.PHRPA0002 PA02 WITH ( NOLOCK ) WHERE   PA02.EmployeeID >= @EmployeeStart         AND PA02.EmployeeID <= @EmployeeEnd         AND PA02.PayrollGroup = @PayrollGroup         AND PA02.StartDate <= @now         AND PA02.EndDate >= @now");
 
-            IEnumerable<Dictionary<string, object>> result = db.GetDataDictionaryByQuery(stringQuery.ToString(), ref error);
+            IEnumerable<Dictionary<string, object>> result = db.GetDataDictionaryByQuery(stringQuery, ref error);
             if(result.Count() > 0)
             {
                 rows = result.ToList();
